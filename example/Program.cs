@@ -76,7 +76,8 @@ public static class Program
 		var button = o.GetComponent<Button> ();
 		Console.WriteLine (indent + o.name + (text != null ? " \"" + text.text + "\"" : "")
 			+ (image != null ? (image.enabled ? " [" + (image.sprite?.name ?? "x") + "]" : " [ ]") : "")
-			+ (button != null && !button.interactable ? " (locked)" : ""));
+			+ (button != null && !button.interactable ? " (locked)" : "")
+			+ (indent == "" && !o.transform.position.Equals (default (Vector3)) ? " at " + o.transform.position : ""));
 		for (int i = 0; i < o.transform.childCount; i++)
 			Look (o.transform.GetChild (i).gameObject, indent + "  ");
 	}
@@ -252,7 +253,7 @@ public static class Program
 			lm.PlayerPositions [i].position = new Vector3 (1000 * i, 0, -10);
 			lm.CamerPositions [i] = Make ("CameraPlace" + (i + 1), places).transform;
 			lm.CamerPositions [i].position = new Vector3 (1000 * i, 5, -20);
-			lm.CamerPositions [i].rotation = Quaternion.LookRotation (new Vector3 (0, -5, 10));
+			lm.CamerPositions [i].rotation = Quaternion.LookRotation (new Vector3 (i, -5, 10));
 		}
 		lm.PlayerVehicles = new GameObject [5];
 		for (int i = 0; i < 5; i++) {

@@ -60,8 +60,8 @@ public class LevelManager : MonoBehaviour
 		_selectedCarIndex = PlayerPrefs.GetInt ("SelectedCar");
 		// LevelNumber is 1-based while the arrays are 0-based, so level 1 uses index 0.
 		_selectedCarCamerIndex = PlayerPrefs.GetInt ("LevelNumber") - 1;
-		_carCamera.transform.position = CamerPositions [_selectedLevelIndex].position;
-		_carCamera.transform.rotation = CamerPositions [_selectedLevelIndex].rotation;
+		_carCamera.transform.position = CamerPositions [_selectedCarCamerIndex].position;
+		_carCamera.transform.rotation = CamerPositions [_selectedCarCamerIndex].rotation;
 
 		// Child 0 of a level holds its checkpoints in order and child 2 of each is the marker;
 		// only the first marker shows, and every collider is re-enabled for a fresh run.

@@ -84,6 +84,7 @@ public class MainMenuScript : MonoBehaviour
 		// callback runs.
 		if (Advertisement.IsReady (zone)) {
 			Advertisement.Show(zone, options);
+			StartCoroutine (WaitForAd ());
 		}
 		else
 		{

@@ -21,5 +21,6 @@ public class MyGooglePlayServices : MonoBehaviour
 
 	public	void	ShowMyBanner()
 	{
+		AdsScript.ShowTopRightBanner ();
 	}
 }

@@ -11,6 +11,7 @@ public static class AdsScript
 	}
 
 	public static void ShowTopLeftBanner () => Say ();
+	public static void ShowTopRightBanner () => Say ();
 	public static void ShowBottomLeftBanner () => Say ();
 	public static void ShowBottomRightBanner () => Say ();
 	public static void ShowCenterBanner () => Say ();

@@ -142,9 +142,13 @@ public class JobTests
 	}
 
 	[Fact]
-	public void OnlyAFinishedVideoPaysCoins ()
+	public void OnlyAFinishedVideoPaysCoinsAndGameTimeWaitsForIt ()
 	{
-		Play ("Coins=10", "click ShowPackagesPanel", "click ShowAd", "ad Skipped", "click ShowAd", "ad Failed");
+		Play ("Coins=10", "click ShowPackagesPanel", "click ShowAd", "wait 0.1");
+		Assert.Equal (0f, Time.timeScale);
+		Do ("ad Skipped", "wait 0.02");
+		Assert.Equal (1f, Time.timeScale);
+		Do ("click ShowAd", "ad Failed");
 		Assert.Equal (10, Pref ("Coins"));
 		Assert.False (Shown ("RewardedPanel"));
 		Do ("click ShowAd", "ad Finished");
@@ -209,18 +213,21 @@ public class JobTests
 	[Fact]
 	public void LevelSetupActivatesOnlyTheChosenLevelAndCar ()
 	{
-		Play ("SelectedCar=2 LevelCompleted=3", ToLevel (2));
-		Assert.True (Said ("analytics Level2 Level=2"));
+		Play ("SelectedCar=2 LevelCompleted=3", ToLevel (3));
+		Assert.True (Said ("analytics Level3 Level=3"));
 		var manager = Find ("LevelManager").GetComponent<LevelManager> ();
-		Assert.Equal (new[] { 1 }, Enumerable.Range (0, 15).Where (i => manager._levels [i].activeSelf));
+		Assert.Equal (new[] { 2 }, Enumerable.Range (0, 15).Where (i => manager._levels [i].activeSelf));
 		Assert.Equal (new[] { 2 }, Enumerable.Range (0, 5).Where (i => manager.PlayerVehicles [i].activeSelf));
 		var car = manager.PlayerVehicles [2].transform;
-		Assert.Equal (manager.PlayerPositions [1].position, car.position);
-		var follow = Find ("CarCamera").GetComponent<VehicleCameraController> ();
+		Assert.Equal (manager.PlayerPositions [2].position, car.position);
+		var camera = Find ("CarCamera").transform;
+		Assert.Equal (manager.CamerPositions [2].position, camera.position);
+		Assert.Equal (manager.CamerPositions [2].rotation, camera.rotation);
+		var follow = camera.GetComponent<VehicleCameraController> ();
 		Assert.Same (car, follow.target);
 		Assert.Same (car.GetChild (0), follow.attachTo.attachTarget);
 		Assert.True (Shown ("CarCamera") && Shown ("321Canvas") && Shown ("321Panel"));
-		var checkpoints = manager._levels [1].transform.GetChild (0);
+		var checkpoints = manager._levels [2].transform.GetChild (0);
 		Assert.Equal (new[] { true, false, false }, Enumerable.Range (0, 3).Select (i => checkpoints.GetChild (i).GetChild (2).gameObject.activeSelf));
 		Assert.All (Enumerable.Range (0, 3), i => Assert.True (checkpoints.GetChild (i).GetComponent<BoxCollider> ().enabled));
 	}
@@ -299,10 +306,13 @@ public class JobTests
 	}
 
 	[Fact]
-	public void DailyRewardOpensOnlyAfterTheTutorial ()
+	public void DailyRewardAndItsBannerOpenOnlyAfterTheTutorial ()
 	{
-		Play ("tutorial=1", "wait 0");
+		Play ("tutorial=1", "wait 0.98");
 		Assert.True (Shown ("DailyReward"));
+		Assert.False (Said ("ads ShowTopRightBanner"));
+		Do ("wait 0.04");
+		Assert.True (Said ("ads ShowTopRightBanner"));
 		Play ("", "wait 0");
 		Assert.False (Shown ("DailyReward"));
 	}
