@@ -108,8 +108,9 @@ namespace UnityEngine
 			foreach (var b in Live ())
 				Call (b, "FixedUpdate");
 			foreach (var r in routines.OrderBy (r => r.body != null).ToList ()) {
-				if (r.frame >= frame || GameTime < r.at - 1e-6 || !routines.Remove (r))
+				if (r.frame >= frame || GameTime < r.at - 1e-6)
 					continue;
+				routines.Remove (r);
 				if (r.body == null)
 					Call (r.owner, r.method);
 				else if (r.owner.gameObject.activeInHierarchy)
