@@ -67,10 +67,10 @@ public class SlowDownInMud : MonoBehaviour
 			_levelManager._levels [_currentLevelNumber].transform.GetChild (0).transform.GetChild (_currentCheckpointNumber).transform.GetChild(2).gameObject.SetActive(false);
 			_levelManager._levels [_currentLevelNumber].transform.GetChild (0).transform.GetChild (_currentCheckpointNumber).GetComponent<BoxCollider> ().enabled = false;
 			_currentCheckpointNumber++;
+			_checkpointText.text = _currentCheckpointNumber.ToString () + "/" + _totalCheckpoints.ToString ();
 			// For example, with 3 checkpoints the third pass makes the count 3, and the arrow
 			// switches to the finish line.
 			if (_currentCheckpointNumber < _totalCheckpoints) {
-				_checkpointText.text = _currentCheckpointNumber.ToString () + "/" + _totalCheckpoints.ToString ();
 				_levelManager._levels [_currentLevelNumber].transform.GetChild (0).transform.GetChild (_currentCheckpointNumber).transform.GetChild(2).gameObject.SetActive (true);
 				_checkpoint = _levelManager._levels [_currentLevelNumber].transform.GetChild (0).transform.GetChild (_currentCheckpointNumber).transform.GetChild(2).gameObject;
 			}  
@@ -94,7 +94,6 @@ public class SlowDownInMud : MonoBehaviour
 			}
 			PlayerPrefs.SetInt ("Coins", PlayerPrefs.GetInt ("Coins") + 250);
 			_controlPanel.SetActive (false);
-			_cameraFinishLineParticles.SetActive (false);
 			_levelCompletePanel.SetActive (true);
 
 			AdsScript.LevelCompleteCall ();
@@ -114,6 +113,7 @@ public class SlowDownInMud : MonoBehaviour
 	{
 
 		yield return new WaitForSeconds (0.2f);
+		_cameraFinishLineParticles.SetActive (false);
 		// After 0.2 s the game runs at a tenth of normal speed behind the result panel, until
 		// MainMenuScript.Start sets it back to 1.
 		Time.timeScale = 0.1f;

@@ -245,6 +245,7 @@ public class JobTests
 		Assert.True (checkpoints.GetChild (1).GetChild (2).gameObject.activeSelf);
 		AssertFacing (checkpoints.GetChild (1).position);
 		Do ("drive Checkpoint2", "drive Checkpoint3", "wait 0.02");
+		Assert.Equal ("3/3", Label ("CheckpointText"));
 		AssertFacing (Find ("Finish").transform.position);
 		Do ("drive Finish", "wait 0.18");
 		Assert.Equal (2, Pref ("LevelCompleted"));
